@@ -123,23 +123,22 @@ namespace EgPaleoLoader
 
         /// <summary>
         /// Counts wells in the chosen file without loading it: the count goes up each time the
-        /// second field changes between consecutive lines. It starts at 1 and counting stops at the
-        /// first line with fewer than two fields or a field shorter than 12 characters, so wells
-        /// after that line are not counted.
+        /// second field changes between consecutive lines. Counting stops at the first line with
+        /// fewer than two fields or a field shorter than 12 characters, so wells after that line are
+        /// not counted.
         /// </summary>
         private void GetFileRecords()
         {
             m_fileInfo.Filename = richTextFileBrowser.Text;
-            m_fileInfo.nRecords = 1;
+            m_fileInfo.nRecords = 0;
             m_fileInfo.nFields = 7;
 
             using (StreamReader f = File.OpenText(m_fileInfo.Filename))
             {
                 string pSRecord = f.ReadLine();
 
-                // This header check does not require "API", although Load_PaleoData does, so a
-                // file can pass here and be rejected at load time.
                 if (!pSRecord.Contains("RECORD") ||
+                    !pSRecord.Contains("API") ||
                     !pSRecord.Contains("MDEPTH") ||
                     !pSRecord.Contains("FAUNA") ||
                     !pSRecord.Contains("AGE") ||
@@ -391,20 +390,18 @@ namespace EgPaleoLoader
                     pPaleoData.TOP_TIME = m_Utility.GetFloatFromString(szFields[4]);
                     pPaleoData.ECOZONE = m_Utility.TrimString(szFields[5]);
                     pPaleoData.COMM = m_Utility.TrimString(szCommentOrg);
-                    // Cut to 99 characters, one fewer than the logged limit of 100.
                     if (pPaleoData.COMM.Length > 100)
                     {
                         m_cEgLogSQL.LogMsg("Length of COMM exceeds 100 characters - " + pPaleoData.COMM.Length.ToString());
-                        temp = pPaleoData.COMM.Substring(0, 99);
+                        temp = pPaleoData.COMM.Substring(0, 100);
                         pPaleoData.COMM = temp;
                     }
 
                     pPaleoData.COMPANY_SOURCE = m_Utility.TrimString(szSourceOrg);
-                    // Cut to 19 characters, one fewer than the logged limit of 20.
                     if (pPaleoData.COMPANY_SOURCE.Length > 20)
                     {
                         m_cEgLogSQL.LogMsg("Length of COMPANY_SOURCE exceeds 20 characters - " + pPaleoData.COMPANY_SOURCE.Length.ToString());
-                        temp = pPaleoData.COMPANY_SOURCE.Substring(0, 19);
+                        temp = pPaleoData.COMPANY_SOURCE.Substring(0, 20);
                         pPaleoData.COMPANY_SOURCE = temp;
                     }
 
@@ -484,7 +481,7 @@ namespace EgPaleoLoader
         /// </summary>
         private void Load_PaleoData()
         {
-            int lineCount = 1;
+            int lineCount = 0;
 
             base.SetProgress(0);
 
@@ -504,6 +501,7 @@ namespace EgPaleoLoader
                 {
                     // This runs on the worker thread, so the message box is not owned by the form.
                     MessageBox.Show("Invalid PDI Paleo Data File");
+                    base.StopLoading(1);
                     return;
                 }
                 else

@@ -166,6 +166,27 @@ public class LoaderTests
     }
 
     [Fact]
+    public void SelectDataFileCountsWellsAndRefusesHeaderWithoutApi()
+    {
+        EgPaleo form = Start();
+        string strWells = WriteFile("count.TXT",
+            "R0001,42123456780000,5230,Globigerina,23.5,Upper Bathyal,top picked,PDI",
+            "R0001,42123456780000,6110,Bolivina,25.1,Outer Neritic,poor sample, reworked,PDI",
+            "R0002,42123456790000,4800,Uvigerina,22.0,Middle Neritic,,PDI",
+            "R0003,42123456800000,4100,Cibicides,21.0,Inner Neritic,x,PDI");
+        Assert.Equal("3", SelectFile(form, strWells));
+
+        string strNoApi = Path.Combine(Folder, "noapi.TXT");
+        File.WriteAllLines(strNoApi, File.ReadAllLines(strWells).Select(l => l.Replace("RECORD,API,", "RECORD,WELL,")));
+        Assert.Equal("0", SelectFile(form, strNoApi));
+
+        // Loading it is refused too, and the Load button comes back.
+        Get<Button>(form, "buLoad").Enabled = false;
+        WithDialogs(() => Call(form, "Load_PaleoData"), f => f.DialogResult = DialogResult.OK);
+        Assert.True(Get<Button>(form, "buLoad").Enabled);
+    }
+
+    [Fact]
     public void CreateDatasetMakesEmptyTablesEachTime()
     {
         EgPaleo form = Start();
@@ -179,5 +200,86 @@ public class LoaderTests
         Assert.Equal(0L, Scalar("select count(*) from t_create_wtop_data"));
         LogIn(form, "egclient");
         Assert.Contains("T_CREATE", Datasets(form));
+    }
+
+    [Fact]
+    public void LoadWritesOneControlRowPerWellAndOneDataRowPerLine()
+    {
+        EgPaleo form = Start();
+        CreateDataset(form, "T_LOAD");
+        string strLong = new string('c', 150);
+
+        Load(form, "T_LOAD", WriteFile("load.TXT",
+            "R0001,42123456780000,5230,Globigerina,23.5,Upper Bathyal,top picked,PDI",
+            "R0001,42123456780000,6110,Bolivina,25.1,Outer Neritic,poor sample, reworked,PDI",
+            "R0002,\"42123456790000\",4800,Uvigerina,22.0,Middle Neritic," + strLong + ",PDI",
+            "R0003,42123456800000,4100,Cibicides,21.0,Inner Neritic,it's,Source Company Name Long"));
+
+        Assert.Equal(3L, Scalar("select count(*) from t_load_wtop_cntl where entry_date = current_date and revision_date = current_date " +
+            "and last_rev_by = 'EGCLIENT' and depth_unit = 'F'"));
+        Assert.Equal("42123456790000", Scalar("select well_id from t_load_wtop_cntl where refnum = 2"));
+        Assert.Equal(4L, Scalar("select count(*) from t_load_wtop_data where type = 'PAL'"));
+        Assert.Equal(6110, Scalar("select top_mdepth from t_load_wtop_data where name = 'Bolivina'"));
+        Assert.Equal(25.1, (double)Scalar("select top_time from t_load_wtop_data where name = 'Bolivina'"), 4);
+        Assert.Equal("poor sample  reworked", Scalar("select comm from t_load_wtop_data where name = 'Bolivina'"));
+        Assert.Equal(strLong.Substring(0, 100), Scalar("select comm from t_load_wtop_data where refnum = 2"));
+        Assert.Equal("it's", Scalar("select comm from t_load_wtop_data where refnum = 3"));
+        Assert.Equal("Source Company Name ", Scalar("select company_source from t_load_wtop_data where refnum = 3"));
+        Assert.Equal("3", Get<TextBox>(form, "tbRecordDone").Text);
+        Assert.True(Get<Button>(form, "buLoad").Enabled);
+    }
+
+    [Fact]
+    public void ReloadKeepsRefnumsReplacesDataAndTakesOnlyALaterFileId()
+    {
+        EgPaleo form = Start();
+        CreateDataset(form, "T_RELOAD");
+        string[] lines = {
+            "R0001,42123456780000,5230,Globigerina,23.5,Upper Bathyal,top picked,PDI",
+            "R0002,42123456790000,4800,Uvigerina,22.0,Middle Neritic,,PDI",
+            "R0001,42123456780000,6110,Bolivina,25.1,Outer Neritic,split well,PDI" };
+        string strFirst = WriteFile("first.TXT", lines);
+        string strLater = WriteFile("later.TXT", lines.Select(l => l.Replace("R0002,", "R0009,"))
+            .Concat(new[] { "R0003,42123456800000,4100,Cibicides,21.0,Inner Neritic,new well,PDI" }).ToArray());
+        const string Rows = "select string_agg(c.refnum || c.well_id || c.file_id || d.name, ',' order by d.name) " +
+            "from t_reload_wtop_cntl c join t_reload_wtop_data d on d.refnum = c.refnum";
+
+        Load(form, "T_RELOAD", strFirst);
+        object first = Scalar(Rows);
+        Load(form, "T_RELOAD", strFirst);
+        Assert.Equal(first, Scalar(Rows));
+
+        Load(form, "T_RELOAD", strLater);
+        Assert.Equal("R0009", Scalar("select file_id from t_reload_wtop_cntl where refnum = 2"));
+        Assert.Equal("42123456800000", Scalar("select well_id from t_reload_wtop_cntl where refnum = 3"));
+        Load(form, "T_RELOAD", strFirst);
+        Assert.Equal("R0009", Scalar("select file_id from t_reload_wtop_cntl where refnum = 2"));
+        Assert.Equal(3L, Scalar("select count(*) from t_reload_wtop_cntl"));
+        Assert.Equal(4L, Scalar("select count(*) from t_reload_wtop_data"));
+    }
+
+    [Fact]
+    public void StopEndsTheLoadAfterItsCurrentLine()
+    {
+        EgPaleo form = Start();
+        CreateDataset(form, "T_STOP");
+        string[] lines = Enumerable.Range(0, 4000).Select(i => string.Format("R{0:D5},{1},100{2},Fauna,1.5,Eco,c,PDI", i / 2, 42000000000000L + i / 2, i % 2)).ToArray();
+        SelectFile(form, WriteFile("stop.TXT", lines));
+        Get<ComboBox>(form, "comboBoxDS").Text = "T_STOP";
+        Click(form, "buLoad_Click_Paleo", DialogResult.Yes);
+        while (int.Parse("0" + Get<TextBox>(form, "tbRecordDone").Text) < 10)
+        {
+            Application.DoEvents();
+            Thread.Sleep(10);
+        }
+
+        Click(form, "buStop_Click", DialogResult.Yes);
+        WaitForLoad(form);
+
+        long nWells = (long)Scalar("select count(*) from t_stop_wtop_cntl");
+        Assert.InRange(nWells, 10, 1999);
+        // Every well but the one held at the stop has both its lines.
+        Assert.Equal(2 * nWells - 2, (long)Scalar("select count(*) from t_stop_wtop_data where refnum < " + nWells));
+        Assert.True(Get<Button>(form, "buLoad").Enabled);
     }
 }
