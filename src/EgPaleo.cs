@@ -521,7 +521,7 @@ namespace EgPaleoLoader
                         pSRecord.Trim();
 
                         string[] szFields = pSRecord.Split(',');
-                        isValid = (szFields.Length > 1);
+                        isValid = (szFields.Length > 5);
                         if (isValid)
                         {
                             signFile = szFields[0];

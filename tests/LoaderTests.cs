@@ -213,7 +213,9 @@ public class LoaderTests
             "R0001,42123456780000,5230,Globigerina,23.5,Upper Bathyal,top picked,PDI",
             "R0001,42123456780000,6110,Bolivina,25.1,Outer Neritic,poor sample, reworked,PDI",
             "R0002,\"42123456790000\",4800,Uvigerina,22.0,Middle Neritic," + strLong + ",PDI",
-            "R0003,42123456800000,4100,Cibicides,21.0,Inner Neritic,it's,Source Company Name Long"));
+            "R0003,42123456800000,4100,Cibicides,21.0,Inner Neritic,it's,Source Company Name Long",
+            // A line too short to hold a top ends the read, as an invalid line does.
+            "R0004,42123456810000,3900,Lenticulina"));
 
         Assert.Equal(3L, Scalar("select count(*) from t_load_wtop_cntl where entry_date = current_date and revision_date = current_date " +
             "and last_rev_by = 'EGCLIENT' and depth_unit = 'F'"));
