@@ -137,7 +137,8 @@ namespace EgPaleoLoader
             {
                 string pSRecord = f.ReadLine();
 
-                if (!pSRecord.Contains("RECORD") ||
+                if (pSRecord == null ||
+                    !pSRecord.Contains("RECORD") ||
                     !pSRecord.Contains("API") ||
                     !pSRecord.Contains("MDEPTH") ||
                     !pSRecord.Contains("FAUNA") ||
@@ -171,8 +172,8 @@ namespace EgPaleoLoader
                         {
                             //Just in case the order of headers has changed
                             szRecord = szFields[1];
-                            szRecord.TrimStart('"');
-                            szRecord.TrimEnd('"');
+                            szRecord = szRecord.TrimStart('"');
+                            szRecord = szRecord.TrimEnd('"');
 
                             if (szRecord.Length < 12) isValid = false;
                         }
@@ -490,7 +491,8 @@ namespace EgPaleoLoader
                 //Check file header in ASCII Paleo file             
                 string pSRecord = f.ReadLine();
 
-                if (!pSRecord.Contains("RECORD") ||
+                if (pSRecord == null ||
+                    !pSRecord.Contains("RECORD") ||
                     !pSRecord.Contains("API") ||
                     !pSRecord.Contains("MDEPTH") ||
                     !pSRecord.Contains("FAUNA") ||
