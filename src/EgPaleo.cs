@@ -280,12 +280,8 @@ namespace EgPaleoLoader
             if (m_strPaleoDataList == null) return; 
             if (m_strPaleoDataList.Count < 1) return;      
             string szSQL = "";
-            string temp = "";
             bool bContinue = true;
             int counter = m_strPaleoDataList.Count;                     
-
-            if (counter <= 0)
-                return;
 
             // A new REFNUM is reserved up front and handed back below if the well already exists.
             m_iMaxRefnum++; //if a new API
@@ -333,7 +329,6 @@ namespace EgPaleoLoader
                     {
                         PALEO_CNTL_STRUCT pPaleoCntl = new PALEO_CNTL_STRUCT();
                         pPaleoCntl.FILE_ID = szRecord;
-                        pPaleoCntl.WELL_ID = szFields[1];
                         pPaleoCntl.WELL_ID = m_Utility.TrimString(szFields[1]);
 
                         bExisted = m_dbOracle.IsStringItemExisted("WELL_ID", pPaleoCntl.WELL_ID , m_Dataset, "_WTOP_CNTL");
@@ -394,16 +389,14 @@ namespace EgPaleoLoader
                     if (pPaleoData.COMM.Length > 100)
                     {
                         m_cEgLogSQL.LogMsg("Length of COMM exceeds 100 characters - " + pPaleoData.COMM.Length.ToString());
-                        temp = pPaleoData.COMM.Substring(0, 100);
-                        pPaleoData.COMM = temp;
+                        pPaleoData.COMM = pPaleoData.COMM.Substring(0, 100);
                     }
 
                     pPaleoData.COMPANY_SOURCE = m_Utility.TrimString(szSourceOrg);
                     if (pPaleoData.COMPANY_SOURCE.Length > 20)
                     {
                         m_cEgLogSQL.LogMsg("Length of COMPANY_SOURCE exceeds 20 characters - " + pPaleoData.COMPANY_SOURCE.Length.ToString());
-                        temp = pPaleoData.COMPANY_SOURCE.Substring(0, 20);
-                        pPaleoData.COMPANY_SOURCE = temp;
+                        pPaleoData.COMPANY_SOURCE = pPaleoData.COMPANY_SOURCE.Substring(0, 20);
                     }
 
                     szSQL = PrepareSQLforDATA(pPaleoData);
@@ -451,10 +444,8 @@ namespace EgPaleoLoader
 
             m_bCancel = false;
 
-            string szSQL = m_Dataset + "_WTOP_CNTL";
-            szSQL = m_dbOracle.GetMaxRefnum(szSQL);           
             // Convert.ToInt32 throws if GetMaxRefnum returns text that is not a number.
-            m_iMaxRefnum = Convert.ToInt32(szSQL);
+            m_iMaxRefnum = Convert.ToInt32(m_dbOracle.GetMaxRefnum(m_Dataset + "_WTOP_CNTL"));
 
             //Initialize delegates
             #region "Delegates"
