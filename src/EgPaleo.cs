@@ -473,7 +473,7 @@ namespace EgPaleoLoader
         /// </summary>
         private void Load_PaleoData()
         {
-            int lineCount = 0;
+            int wellCount = 0;
 
             base.SetProgress(0);
 
@@ -546,8 +546,8 @@ namespace EgPaleoLoader
                                 m_strPaleoDataList.Clear();
                                 m_strPaleoDataList.Add(pSRecord);
                                 szFirstRecord = signFile;
-                                lineCount++;
-                                base.SetProgress(lineCount);
+                                wellCount++;
+                                base.SetProgress(wellCount);
                             }
                             else
                                 m_strPaleoDataList.Add(pSRecord);
@@ -567,8 +567,8 @@ namespace EgPaleoLoader
                     // Flushes the last well, which the loop never reaches a change for.
                     Parse_Paleo_Data(szFirstRecord);
                     m_strPaleoDataList.Clear();
-                    lineCount++;
-                    base.SetProgress(lineCount);
+                    wellCount++;
+                    base.SetProgress(wellCount);
 
                     base.StopLoading(1);
                     m_bFreshTable = false;
